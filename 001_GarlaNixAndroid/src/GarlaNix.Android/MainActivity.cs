@@ -1,0 +1,33 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Xamarin.Forms;
+
+namespace GarlaNix.Droid
+{
+    [Activity(Label = "GarlaNix", Icon = "@drawable/icon", Theme = "@style/MainTheme", ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation, ScreenOrientation = ScreenOrientation.Portrait)]
+    public class MainActivity : global::Xamarin.Forms.Platform.Android.FormsAppCompatActivity
+    {
+        protected override void OnCreate(Bundle bundle)
+        {
+            if ((int)Build.VERSION.SdkInt >= 19)
+            {
+                global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
+            }
+            base.OnCreate(bundle);
+
+            global::Xamarin.Forms.Forms.Init(this, bundle);
+            LoadApplication(new GarlaNix.PCL.App());
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+        }
+
+        public override void OnBackPressed()
+        {
+            MessagingCenter.Send(this, "GoBack");
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GarlaNix.PCL
+{
+    public interface IHybridWebViewRenderer
+    {
+        string GetDeviceInfoScript();
+
+        string GetFuncScript();
+        void InjectJS(string script);
+    }
+}
