@@ -4,6 +4,8 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Platform.Android;
 
+[assembly: ExportRenderer(typeof(HybridWebView), typeof(GarlaNix.Droid.HybridWebViewRenderer))]
+
 namespace GarlaNix.Droid
 {
     public class HybridWebViewRenderer : ViewRenderer<HybridWebView, global::Android.Webkit.WebView>

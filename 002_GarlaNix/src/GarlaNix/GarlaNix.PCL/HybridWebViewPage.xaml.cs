@@ -12,6 +12,7 @@ namespace GarlaNix.PCL
         public HybridWebViewPage ()
 		{
 			InitializeComponent ();
+            hybridWebView.Uri = Constants.ROOT_SITE;
 
             Xamarin.Forms.PlatformConfiguration.iOSSpecific.Page.SetUseSafeArea(On<Xamarin.Forms.PlatformConfiguration.iOS>(), true);
 
