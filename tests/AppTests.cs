@@ -84,6 +84,21 @@ public class AppTests
     }
 
     [Fact]
+    public void PageScriptReachesCallbacksAndFunctionsAndGetsResultsBack()
+    {
+        string received = null;
+        HybridWebView.RegisterCallback("note", data => received = data);
+        HybridWebView.RegisterNativeFunction("twice", data => new object[] { int.Parse(data) * 2 });
+        phone.Js("{\"d\":1}");
+        phone.Js("{\"a\":\"note\",\"d\":\"hi\"}");
+        Assert.Equal("hi", received);
+        phone.Js("{\"a\":\"twice\",\"d\":21,\"c\":\"7\"}");
+        WaitFor(() => phone.WebView.Scripts.Contains("NativeFuncs[\"7\"](42);"));
+        HybridWebView.CallJsFunction("show", "x", 2);
+        Assert.Equal(new[] { "NativeFuncs[\"7\"](42);", "show(\"x\", 2);" }, phone.WebView.Scripts);
+    }
+
+    [Fact]
     public void NavigateToSiteLoadsIt()
     {
         HybridWebView.NavigateToSite("https://example.org/");

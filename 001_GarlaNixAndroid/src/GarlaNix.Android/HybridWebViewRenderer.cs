@@ -52,6 +52,7 @@ namespace GarlaNix.Droid
             }
             if (e.NewElement != null)
             {
+                e.NewElement.JavaScriptLoadRequested = (sender, script) => Device.BeginInvokeOnMainThread(() => InjectJS(script));
                 Control.LoadUrl($"{Element.Uri}");
             }
         }
