@@ -23,11 +23,15 @@ public class Phone
     public bool Tap(string name)
     {
         var view = Page.FindByName<View>(name);
-        foreach (var recognizer in view?.GestureRecognizers ?? new TapGestureRecognizer[0])
+        if (view == null)
+        {
+            return false;
+        }
+        foreach (var recognizer in view.GestureRecognizers)
         {
             recognizer.SendTapped(view);
         }
-        return view != null;
+        return true;
     }
 
     public void Back() => Activity.OnBackPressed();

@@ -38,9 +38,9 @@ namespace Xamarin.Forms.Xaml
                     var setter = typeof(Page).Assembly.GetType("Xamarin.Forms." + name[0]).GetMethod("Set" + name[1]);
                     setter.Invoke(null, new[] { target, Convert(attribute.Value, setter.GetParameters()[1].ParameterType) });
                 }
-                else if (target.GetType().GetEvent(name[0]) is EventInfo tapped)
+                else if (target.GetType().GetEvent(name[0]) is EventInfo handled)
                 {
-                    tapped.AddEventHandler(target, Delegate.CreateDelegate(tapped.EventHandlerType, page, attribute.Value));
+                    handled.AddEventHandler(target, Delegate.CreateDelegate(handled.EventHandlerType, page, attribute.Value));
                 }
                 else
                 {
