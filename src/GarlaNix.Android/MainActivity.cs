@@ -10,7 +10,7 @@ namespace GarlaNix.Droid
     {
         protected override void OnCreate(Bundle bundle)
         {
-            if ((int)Build.VERSION.SdkInt >= 19)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Kitkat)
             {
                 global::Android.Webkit.WebView.SetWebContentsDebuggingEnabled(true);
             }

@@ -31,7 +31,7 @@ namespace Android.OS
 {
     public class Bundle { }
 
-    public enum BuildVersionCodes { P = 28 }
+    public enum BuildVersionCodes { Kitkat = 19, P = 28 }
 
     public static class Build
     {
