@@ -46,9 +46,8 @@ namespace GarlaNix.Droid
             }
             if (e.OldElement != null)
             {
-                var oldElement = e.OldElement;
                 Control.RemoveJavascriptInterface("Xamarin");
-                oldElement.Cleanup();
+                e.OldElement.Cleanup();
             }
             if (e.NewElement != null)
             {
