@@ -34,11 +34,11 @@ namespace GarlaNix.PCL
 
             MessagingCenter.Subscribe<HybridWebViewPageViewModel>(this, "StartAnimation", (sender) =>
             {
-                StartAimation();
+                StartAnimation();
             });
         }
 
-        void StartAimation()
+        void StartAnimation()
         {
             Device.StartTimer(TimeSpan.FromMilliseconds(1000), () =>
             {
